@@ -69,9 +69,9 @@ namespace ps_Longplay_GameOptions
             {
                 if (isGameOption(infos().Globals.GAMEOPTION_ONE_CITY_CHALLENGE) && infos().unit(eUnit).mbFound)
                 {
-                    // Founding units already built plus current cities must stay below three, so a
-                    // human player with two cities and no settlers made can build one more.
-                    if(pPlayer.getUnitsProduced(eUnit) + pPlayer.getNumCities() < 3) { return false; }
+                    // Founding units on hand plus current cities must stay below three, so a
+                    // human player with two cities and no settlers on hand can build one more.
+                    if(pPlayer.getNumUnits(eUnit) + pPlayer.getNumCities() < 3) { return false; }
                     else { return true; }
                 }
             }

@@ -58,8 +58,9 @@ public class ModTests : IDisposable
         game.maeGameOptions.Add(globals.GAMEOPTION_ONE_CITY_CHALLENGE);
         Player human = Start(true), ai = Start(false);
         human.miNumCities = ai.miNumCities = 2;
+        human.maiUnitsProduced[0] = 1; // its settler founded the second city
         Assert.False(game.isUnitInvalid(0, human));
-        human.maiUnitsProduced[0] = ai.maiUnitsProduced[0] = 1;
+        human.maiUnits[0] = ai.maiUnits[0] = 1;
         Assert.True(game.isUnitInvalid(0, human));
         Assert.False(game.isUnitInvalid((UnitType)1, human));
         Assert.False(game.isUnitInvalid(0, ai));
