@@ -104,7 +104,7 @@ namespace TenCrowns.GameCore
         InfoNation mNation;
         public bool mbHuman, mbLeader;
         public int miNumCities;
-        public int[] maiUnitsProduced = new int[2], maiUnits = new int[2], maiYieldStockpile = new int[2];
+        public int[] maiUnits = new int[2], maiYieldStockpile = new int[2];
         public List<TechType> maeTechsAvailable = new(), maeTechsAcquired = new();
         public Dictionary<LawClassType, LawType> maeActiveLaw = new();
 
@@ -138,7 +138,6 @@ namespace TenCrowns.GameCore
         public int getYieldStockpile(YieldType eYield) => maiYieldStockpile[(int)eYield];
         public void changeYieldStockpileWhole(YieldType eYield, int iChange, bool bNotify) => maiYieldStockpile[(int)eYield] += iChange;
         public int getOrdersLeft() => getYieldStockpile(infos().Globals.ORDERS_YIELD);
-        public int getUnitsProduced(UnitType eUnit) => maiUnitsProduced[(int)eUnit];
         public int getNumUnits(UnitType eUnit) => maiUnits[(int)eUnit];
         public int getNumCities() => miNumCities;
         public bool canFoundCity() => getNumCities() < getCityMax();

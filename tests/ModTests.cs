@@ -58,7 +58,6 @@ public class ModTests : IDisposable
         game.maeGameOptions.Add(globals.GAMEOPTION_ONE_CITY_CHALLENGE);
         Player human = Start(true), ai = Start(false);
         human.miNumCities = ai.miNumCities = 2;
-        human.maiUnitsProduced[0] = 1; // its settler founded the second city
         Assert.False(game.isUnitInvalid(0, human));
         human.maiUnits[0] = ai.maiUnits[0] = 1;
         Assert.True(game.isUnitInvalid(0, human));
