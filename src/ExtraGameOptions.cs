@@ -207,7 +207,7 @@ namespace ps_Longplay_GameOptions
         public override Boolean canAct(int iCost = 1)
         {
             int food = 0;
-            Boolean enFo = false;
+            Boolean bEnoughFood = false;
 
             if (game().isGameOption(game().infos().Globals.GAMEOPTION_LOCKED_SAVE))
             {
@@ -222,9 +222,9 @@ namespace ps_Longplay_GameOptions
                 // The loop leaves food at the first yield whose type contains "FOOD"; the
                 // stockpile must hold ten times the order cost, so a cost of 2 needs 20. If no
                 // yield matches, food equals the count and the index is out of range.
-                enFo = (iCost * 10 <= getYieldStockpile(infos().yields()[food].meType));
+                bEnoughFood = (iCost * 10 <= getYieldStockpile(infos().yields()[food].meType));
 
-                if (iCost <= getOrdersLeft() && enFo)
+                if (iCost <= getOrdersLeft() && bEnoughFood)
                 {
                     return true;
                 }
